@@ -127,7 +127,7 @@ public class AimControl : MonoBehaviour
 			break;
 		case AimState.Aiming:
 		{
-			if(InputManager.InputControl == InputType.Touch)
+			if(InputManager.InputControl == ControlType.Touch)
 			{
 				Vector3 halfScreenVector = InputManager.GetHalfScreenCursorPos();
 				if (halfScreenVector.sqrMagnitude > float.Epsilon)

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 using CyvaNor.Declarations;
+using Enumeration = CyvaNor.Declarations.Enumeration;
+using ClassDefine = CyvaNor.Declarations.ClassDefine;
 using CyvaNor.Pattern;
 using CyvaNor.Message;
 using CyvaNor.Helper;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 using CyvaNor.Pattern;
 using CyvaNor.Declarations;
+using Enumeration = CyvaNor.Declarations.Enumeration;
 
 /// <summary>
 /// Floating damage number with an optional critical mark that grows in, fades and then removes

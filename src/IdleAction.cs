@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using CyvaNor.Declarations;
+using Enumeration = CyvaNor.Declarations.Enumeration;
 /// <summary>
 /// 대기 애니메이션
 /// </summary>

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using CyvaNor.Declarations;
+using Enumeration = CyvaNor.Declarations.Enumeration;
 using CyvaNor.Helper;
 using CyvaNor.Message;
 /// <summary>

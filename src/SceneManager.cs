@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CyvaNor.Pattern;
 using CyvaNor.Declarations;
+using Enumeration = CyvaNor.Declarations.Enumeration;
 using CyvaNor.MessageBoxUI;
 using CyvaNor.App;
 using UnityEngine;

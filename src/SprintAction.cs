@@ -2,6 +2,7 @@ using UnityEngine;
 
 
 using CyvaNor.Declarations;
+using Enumeration = CyvaNor.Declarations.Enumeration;
 using CyvaNor.Pattern;
 using CyvaNor.Message;
 

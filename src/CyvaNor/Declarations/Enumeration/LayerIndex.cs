@@ -1,0 +1,11 @@
+namespace CyvaNor.Declarations.Enumeration
+{
+    /// <summary>
+    /// Animator layers.
+    /// </summary>
+    public enum LayerIndex
+    {
+        Base        = 0,
+        UpperBody   = 1,
+    }
+}

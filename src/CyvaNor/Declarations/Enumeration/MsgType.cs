@@ -1,0 +1,12 @@
+namespace CyvaNor.Declarations.Enumeration
+{
+    /// <summary>
+    /// Message box buttons and answers.
+    /// </summary>
+    public enum MsgType
+    {
+        Ok,
+        Cancel,
+        OkCancel,
+    }
+}

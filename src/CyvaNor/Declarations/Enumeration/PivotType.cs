@@ -1,0 +1,11 @@
+namespace CyvaNor.Declarations.Enumeration
+{
+    /// <summary>
+    /// Spawn points.
+    /// </summary>
+    public enum PivotType
+    {
+        Player  = 0,
+        Rival   = 1,
+    }
+}

@@ -1,0 +1,10 @@
+namespace CyvaNor.Declarations.Enumeration
+{
+    /// <summary>
+    /// String tables.
+    /// </summary>
+    public enum StringType
+    {
+        UI,
+    }
+}

@@ -1,0 +1,10 @@
+namespace CyvaNor.Message
+{
+    /// <summary>
+    /// The battle countdown began.
+    /// </summary>
+    public sealed class BattleCountdown : IMessage
+    {
+        public float startTime;
+    }
+}

@@ -1,0 +1,10 @@
+namespace CyvaNor.Message
+{
+    /// <summary>
+    /// The battle intro began.
+    /// </summary>
+    public sealed class IntroBegine : IMessage
+    {
+        public float startTime;
+    }
+}

@@ -1,0 +1,9 @@
+namespace CyvaNor.Message
+{
+    /// <summary>
+    /// A round ended.
+    /// </summary>
+    public sealed class RoundFinished : IMessage
+    {
+    }
+}
