@@ -75,6 +75,15 @@ public class LoginGameState : GameState
         base.NextState<LobbyGameState>();
     }
 
+    // 로그인 버튼
+    public override void OnGUI()
+    {
+        if (GUI.Button(new Rect(Screen.width / 2 - 50, Screen.height / 2, 100, 23), "Login"))
+        {
+            MessageHandler.PostMessage(new Login());
+        }
+    }
+
     // 메세지 핸들러
     public override bool OnMessage(IMessage msg)
     {

@@ -177,6 +177,12 @@ public sealed class SceneManager : CyvaNor.Pattern.Manager<SceneManager>
 	}
 
 	private void OnLevelLoadComplete() {
+		// The new level's UI root is where every overlay goes.
+		GameObject uiRoot = GameObject.Find("_UIRoot");
+		if (uiRoot != null) {
+			UIManager.Instance.RootObject = uiRoot;
+		}
+
 		if ((int)prevLoadScene != (int)Enumeration.SceneType.SCENE_NONE) {
 			UIManager.Instance.ShowSceneChageEffect(Color.black, 0.5f);
             UIManager.Instance.HideLoading();

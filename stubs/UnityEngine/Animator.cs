@@ -152,6 +152,16 @@ namespace UnityEngine
             return info;
         }
 
+        /// <summary>The current state's short name, for the device's screen.</summary>
+        internal string CurrentStateName()
+        {
+            if (current == null)
+            {
+                return null;
+            }
+            return current.name.Substring(current.name.LastIndexOf('.') + 1);
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return Info(current, currentTime);

@@ -266,7 +266,7 @@ namespace UnityEngine
         #endregion
 
         #region Frame
-        static IEnumerable<Behaviour> ActiveBehaviours()
+        internal static IEnumerable<Behaviour> ActiveBehaviours()
         {
             List<Behaviour> list = new List<Behaviour>();
             foreach (GameObject go in live.ToArray())

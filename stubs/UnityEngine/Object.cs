@@ -117,9 +117,10 @@ namespace UnityEngine
             {
                 go = ((Component)obj).gameObject;
             }
+            // A child marked so leaves its parent when the level goes, and stays.
             if (go != null)
             {
-                go.transform.root.gameObject.keepOnLoad = true;
+                go.keepOnLoad = true;
             }
         }
         #endregion

@@ -93,11 +93,6 @@ namespace UnityEngine
             Engine.CallAll("LateUpdate");
             GUI.drawnButtons.Clear();
             Engine.CallAll("OnGUI");
-            if (GUI.pendingPress != null)
-            {
-                Print("gui: no button " + GUI.pendingPress);
-                GUI.pendingPress = null;
-            }
             Engine.FlushDestroyed();
             WatchState();
 
@@ -232,11 +227,20 @@ namespace UnityEngine
             Frames(1);
         }
 
-        /// <summary>Presses the IMGUI button with that label at the next OnGUI.</summary>
+        /// <summary>Presses the IMGUI button with that label at the next OnGUI that draws it,
+        /// waiting up to ten seconds for it.</summary>
         public static void PressGui(string label)
         {
             GUI.pendingPress = label;
-            Frames(1);
+            for (int i = 0; i < 300 && GUI.pendingPress != null && !quitting; ++i)
+            {
+                Step();
+            }
+            if (GUI.pendingPress != null)
+            {
+                Print("gui: no button " + label);
+                GUI.pendingPress = null;
+            }
         }
 
         static void Click(string name)
@@ -363,6 +367,15 @@ namespace UnityEngine
                 if (go.transform.m_parent == null)
                 {
                     Write(go, 0, sb);
+                }
+            }
+            foreach (Behaviour b in Engine.ActiveBehaviours())
+            {
+                Animator animator = b as Animator;
+                string state = animator != null ? animator.CurrentStateName() : null;
+                if (state != null)
+                {
+                    sb.Append("animator ").Append(animator.transform.root.name).Append('/').Append(animator.name).Append(": ").Append(state).Append('\n');
                 }
             }
             if (GUI.drawnButtons.Count > 0)
