@@ -115,8 +115,9 @@ public sealed class NetManager : MonoSingleton<NetManager>
             rivalScore.state = toRival > toPlayer ? BattleState.DrawDefeat : BattleState.Draw;
         }
 
-        Debug.Log(string.Format("round {0}: player deals {1}, rival deals {2}, hp {3} : {4}, {5}",
-            round, toRival, toPlayer, playerScore.totalHp, rivalScore.totalHp, playerScore.state));
+        Debug.Log(string.Format("round {0}: player deals {1}{2}, rival deals {3}{4}, hp {5} : {6}, {7}",
+            round, toRival, rivalScore.critical ? " (critical)" : "", toPlayer, playerScore.critical ? " (critical)" : "",
+            playerScore.totalHp, rivalScore.totalHp, playerScore.state));
 
         MessageHandler.SendMessage(new BattleResult() { playerScore = playerScore, rivalScore = rivalScore });
     }

@@ -27,6 +27,8 @@ namespace Tests
 
         readonly StringWriter output = new StringWriter();
         readonly MethodInfo run;
+        readonly Assembly engine;
+        readonly Assembly game;
         readonly PropertyInfo running;
 
         public string Folder { get; private set; }
@@ -35,7 +37,9 @@ namespace Tests
         public Device(string folder = null)
         {
             Folder = folder ?? Directory.CreateTempSubdirectory("game").FullName;
-            Assembly engine = new GameContext().LoadFromAssemblyName(new AssemblyName("UnityEngine"));
+            GameContext context = new GameContext();
+            engine = context.LoadFromAssemblyName(new AssemblyName("UnityEngine"));
+            game = context.LoadFromAssemblyName(new AssemblyName("Game"));
             Type player = engine.GetType("UnityEngine.Player");
             player.GetProperty("Out").SetValue(null, output);
             run = player.GetMethod("Run");
@@ -57,6 +61,78 @@ namespace Tests
         }
 
         public string Output { get { return output.ToString(); } }
+
+        /// <summary>Steps a few frames at a time until `show` holds the text; returns that screen.</summary>
+        public string Until(string shown, int seconds = 60)
+        {
+            for (int i = 0; i < seconds * 6; ++i)
+            {
+                string screen = Run("frames 5", "show");
+                if (screen.Contains(shown))
+                {
+                    return screen;
+                }
+            }
+            throw new Xunit.Sdk.XunitException("never shown: " + shown);
+        }
+
+        /// <summary>From the lobby, the mode's battle played to its result screen: tutorials closed
+        /// as they come, a tap in each perfect-start window and on the spur gauge and, when strike is
+        /// set, a strike as soon as the attack is ready; a null mode starts from the waiting room.
+        /// Returns what was printed.</summary>
+        public string PlayBattle(bool strike, string mode = "hero_battle_btn")
+        {
+            int start = output.GetStringBuilder().Length;
+            if (mode != null)
+            {
+                Run("click challenge_btn", "click " + mode, "frames 60");
+            }
+            Run("click match_state_btn");
+            bool boosted = false;
+            bool spurred = false;
+            bool struck = false;
+            for (int i = 0; i < 2000; ++i)
+            {
+                string screen = Run("frames 5", "show");
+                if (screen.Contains("ui_battle_result_win"))
+                {
+                    break;
+                }
+                if (screen.Contains("tutorial_close_button"))
+                {
+                    Run("click tutorial_close_button");
+                }
+                else if (screen.Contains("[ready_1]") && !boosted)
+                {
+                    Run("frames 12", "tap");
+                    boosted = true;
+                    spurred = false;
+                    struck = false;
+                }
+                else if (screen.Contains("ui_battle_spur_gauge") && !spurred)
+                {
+                    Run("frames 20", "tap");
+                    spurred = true;
+                }
+                else if (screen.Contains("knight01(Clone): anim_empire_knight_attack_ready") && strike && !struck)
+                {
+                    Run("tap");
+                    struck = true;
+                }
+                else if (screen.Contains("knight01(Clone): anim_empire_knight_aim_fadeout"))
+                {
+                    boosted = false;
+                }
+            }
+            return output.GetStringBuilder().ToString(start, output.GetStringBuilder().Length - start);
+        }
+
+        /// <summary>A static member of one of the game's types, read in the game's context.</summary>
+        public object Static(string type, string member)
+        {
+            Type t = engine.GetType(type) ?? game.GetType(type);
+            return t.GetProperty(member, BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
+        }
 
         /// <summary>A fresh player logged in and in the lobby.</summary>
         public static Device InLobby(string folder = null)

@@ -321,6 +321,11 @@ namespace UnityEngine
                         sb.Append(prop == "text" ? " \"" + value + "\"" : " [" + value + "]");
                     }
                 }
+                PropertyInfo bar = c.GetType().GetProperty("value", BindingFlags.Instance | BindingFlags.Public);
+                if (bar != null && bar.PropertyType == typeof(float))
+                {
+                    sb.Append(" {").Append(((float)bar.GetValue(c, null)).ToString("0.##", CultureInfo.InvariantCulture)).Append('}');
+                }
                 if (c is MonoBehaviour && Messages.FindMethod(c.GetType(), "OnClick") != null)
                 {
                     clickable = true;
