@@ -448,6 +448,7 @@ public sealed class GameStateManager : MonoSingleton<GameStateManager>
     private bool OnSelectStage(SelectStage msg)
     {
         // 레벨 로드.
+        Debug.Log(string.Format("select stage: {0}, mode {1}", msg.stage, msg.mode));
         Manager<SceneManager>.instance.LoadLevel(msg.stage, msg.mode);
         // Always claims the message, so the UI never sees SelectStage.
         return true;
