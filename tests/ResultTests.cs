@@ -27,13 +27,15 @@ namespace Tests
         }
 
         [Fact]
-        public void ALossPaysAFifthOfTheExpAndThePerfectBonusesAndContinuesToTheWaitingRoom()
+        public void ALossPaysAFifthOfTheExpAndThePerfectBonusesAndItsButtonsLeadToTheShopAndTheWaitingRoom()
         {
             Device device = Device.InLobby();
             string result = device.PlayBattle(false) + device.Run("frames 150", "show");
 
             Assert.Contains("title_label \"DEFEAT\"", result);
             Assert.DoesNotContain("ui_reward_popup_prefab(Clone)", result);
+            Assert.Contains("ui_equip_item_window(Clone)", device.Run("click shop_button", "frames 30", "show"));
+            Assert.Contains("continue_button", device.Run("click equip_exit_button", "frames 30", "show"));
             Assert.Contains("level loaded: WaitingRoom (3)", device.Run("click continue_button", "frames 60"));
 
             string prefs = File.ReadAllText(Path.Combine(device.Folder, "playerprefs.xml"));
