@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
-using System.Text;
 
 namespace Tests
 {
@@ -58,22 +57,6 @@ namespace Tests
                 run.Invoke(null, new object[] { line });
             }
             return output.GetStringBuilder().ToString(start, output.GetStringBuilder().Length - start);
-        }
-
-        public string Output { get { return output.ToString(); } }
-
-        /// <summary>Steps a few frames at a time until `show` holds the text; returns that screen.</summary>
-        public string Until(string shown, int seconds = 60)
-        {
-            for (int i = 0; i < seconds * 6; ++i)
-            {
-                string screen = Run("frames 5", "show");
-                if (screen.Contains(shown))
-                {
-                    return screen;
-                }
-            }
-            throw new Xunit.Sdk.XunitException("never shown: " + shown);
         }
 
         /// <summary>From the lobby, the mode's battle played to its result screen: tutorials closed
