@@ -10,6 +10,12 @@ namespace Tests
             Device device = new Device();
             string output = device.Run("frames 60", "show");
 
+            foreach (string table in new[] { "config/ConfigData", "audio/AudioData", "string/UIString", "share/LevelSystemData", "item/ArmorData",
+                "item/HelmetData", "item/WeaponData", "item/MountData", "char/CharData", "char/NpcData", "share/GameSystemData" })
+            {
+                Assert.Contains("text asset loaded: docs/tables/" + table, output);
+            }
+            Assert.Contains("state: StartupGameState", output);
             Assert.Contains("level loaded: Login (1)", output);
             Assert.Contains("sound: play sound/bgm_login (loop)", output);
             Assert.Contains("state: LoginGameState", output);
