@@ -1,9 +1,9 @@
+// Stand-in for the ad service, which is not rebuilt here: it records what would show and prints it.
 using UnityEngine;
 using CyvaNor.Pattern;
 
 /// <summary>
-/// Stand-in for the ad service, which is not rebuilt here: it records what would show and prints
-/// it.
+/// The banner's state is kept so that a start or stop that changes nothing prints nothing.
 /// </summary>
 public sealed class AdManager : MonoSingleton<AdManager>
 {
