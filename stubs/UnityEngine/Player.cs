@@ -49,6 +49,7 @@ namespace UnityEngine
             GUI.pendingPress = null;
             frameInput.Clear();
             pendingClick = null;
+            stateOwner = null;
             lastState = null;
             firstFrame = true;
             quitting = false;
@@ -270,21 +271,30 @@ namespace UnityEngine
         #endregion
 
         #region Screen
+        // The game's state machine: the live component with a CurrentState, found once.
+        static Component stateOwner;
+
         static string CurrentState()
         {
-            foreach (GameObject go in Engine.LiveObjects())
+            if (stateOwner == null)
             {
-                foreach (Component c in go.components)
+                foreach (GameObject go in Engine.LiveObjects())
                 {
-                    PropertyInfo p = c is MonoBehaviour ? c.GetType().GetProperty("CurrentState") : null;
-                    if (p != null)
+                    foreach (Component c in go.components)
                     {
-                        object state = p.GetValue(c, null);
-                        return state != null ? state.GetType().Name : "none";
+                        if (c is MonoBehaviour && c.GetType().GetProperty("CurrentState") != null)
+                        {
+                            stateOwner = c;
+                        }
                     }
                 }
+                if (stateOwner == null)
+                {
+                    return "none";
+                }
             }
-            return "none";
+            object state = stateOwner.GetType().GetProperty("CurrentState").GetValue(stateOwner, null);
+            return state != null ? state.GetType().Name : "none";
         }
 
         static void WatchState()
