@@ -1,8 +1,8 @@
 // Stand-in for NGUI 3's UIImageButton: a button that shows its normal or disabled sprite on its
-// target; the enabled state lives on its collider, as in NGUI.
+// target; the enabled state is its UIButtonColor's.
 using UnityEngine;
 
-public class UIImageButton : MonoBehaviour
+public class UIImageButton : UIButtonColor
 {
     public UISprite target;
     public string normalSprite;
@@ -10,32 +10,17 @@ public class UIImageButton : MonoBehaviour
     public string pressedSprite;
     public string disabledSprite;
 
-    public bool isEnabled
+    // The collider holds the state (UIButtonColor); a change swaps the sprite.
+    public override bool isEnabled
     {
-        get
-        {
-            Collider col = collider;
-            return col != null ? col.enabled : enabled;
-        }
+        get { return base.isEnabled; }
         set
         {
-            Collider col = collider;
-            if (col != null)
+            if (base.isEnabled == value)
             {
-                if (col.enabled == value)
-                {
-                    return;
-                }
-                col.enabled = value;
+                return;
             }
-            else
-            {
-                if (enabled == value)
-                {
-                    return;
-                }
-                enabled = value;
-            }
+            base.isEnabled = value;
             UpdateImage();
         }
     }
