@@ -342,7 +342,7 @@ public class Ability : MonoBehaviour
 			if (common.Level == MaxLevelCount)
 			{
 				// 남은 경험치 계산
-				curExp = curExp % data.lvExp; 
+				CurExp = curExp % data.lvExp; 
 
 				// 보상 추가	
 				if (inventory != null) inventory.AddGold(data.rewardGold);
@@ -353,7 +353,7 @@ public class Ability : MonoBehaviour
 			common.Level++;
 
 			// 남는 계산값 치환
-			curExp = curExp % data.lvExp; 
+			CurExp = curExp % data.lvExp; 
 			
 			// 보상 추가
 			if (inventory != null) inventory.AddGold(data.rewardGold);

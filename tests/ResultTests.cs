@@ -24,6 +24,11 @@ namespace Tests
             Assert.Contains("level loaded: Lobby (2)", lobby);
             Assert.Contains("gold_label \"3370\"", lobby);
             Assert.Contains("level_label \"2\"", lobby);
+            device.Run("quit");
+
+            string account = Device.InLobby(device.Folder).Run("click emblem", "frames 2", "show");
+            Assert.Contains("acc_level \"2\"", account);
+            Assert.Contains("acc_exp \"0\"", account);
         }
 
         [Fact]
