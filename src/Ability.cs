@@ -182,15 +182,15 @@ public class Ability : MonoBehaviour
 	// 배틀 취소
 	void OnBattleExit()
 	{
-		// This puts back the same per-battle state that Start set for the player, so the next
-		// battle starts clean. aimDamageRate goes back to zero, so CurAtkDamage is 0 until the
-		// next aim.
+		// This puts back the same per-battle state that Start set, so the next battle starts
+		// clean. The player's aimDamageRate goes back to zero, so CurAtkDamage is 0 until the
+		// next aim; an NPC keeps 1.0 and 100 percent speed.
 		hp = MaxHp;
 		spurSpeed = 0.0f;
 		boosterSpeed = 0.0f;
-		aimDamageRate = 0;
+		aimDamageRate = common.isPlayer ? 0 : 1.0f;
 		aimCriticalRate = 0;
-		moveSpeedRate = Singleton<SystemTable>.instance.Data.baseMoveSpeedRate;
+		moveSpeedRate = common.isPlayer ? Singleton<SystemTable>.instance.Data.baseMoveSpeedRate : 100;
 		TranslateSpeed = Singleton<SystemTable>.instance.Data.sprintTranslateSpeed;
 	}
 	

@@ -75,7 +75,8 @@ public class AccountInfoWindow : MonoBehaviour {
 		winCount.SetLabelText(0);
 
         // OnDisable removes this handler, so nickname changes reach the label only while the
-        // window is enabled.
+        // window is enabled. It is removed first, so a repeated OnInit adds it once.
+        Common.nickNameChangeDelegat -= OnNickNameChange;
         Common.nickNameChangeDelegat += OnNickNameChange;
 	}
 

@@ -366,8 +366,8 @@ public class BattleAction : ActionState
     protected override void OnAnimatorStateExit(AnimatorStateInfo animState)
     {
         // Runs every frame from 95% of a clip. Round and victory queue Idle, so the switch lands
-        // on the next frame. isSlowAnimTime makes the speed and camera restore run once, and
-        // SendBattleFinish guards itself.
+        // on the next frame and the rival's victory camera and effect run once. isSlowAnimTime
+        // makes the speed and camera restore run once, and SendBattleFinish guards itself.
         if (animState.nameHash == roundAnimHash) {
             if (common.isPlayer) {
                 MessageHandler.PostMessage(new RoundFinished());
@@ -384,6 +384,7 @@ public class BattleAction : ActionState
             } else {
                 SetCamera(rivalAction.transform, Vector3.zero);
                 MonoSingleton<UIManager>.Instance.ShowSceneChageEffect(Color.red * 0.5f, 0.5f);
+                NextState(ActionCode.Idle);
             }
         } else if (animState.nameHash == defeatAnimHash) {
             if (isSlowAnimTime) {

@@ -236,7 +236,7 @@ public class AimControl : MonoBehaviour
 				hitGaugeDisappearDist = 5.0f;
                 // Weapon values are scaled down by fixed factors. For example, aimZoomTime 500
                 // gives 0.5, and aimAccelFactor 20 gives a filter rate of 0.2.
-                aimUIControl.aimZoomLerpTime = 0.001f * weapon.aimZoomTime;
+                if (aimUIControl != null) aimUIControl.aimZoomLerpTime = 0.001f * weapon.aimZoomTime;
                 lowPassKernelWidthInSeconds = 0.01f * weapon.aimAccelFactor;
                 mouseErrorRange.x = MathUtil.RandomInt(weapon.aimMinRange, weapon.aimMaxRange, true);
                 mouseErrorRange.y = MathUtil.RandomInt(weapon.aimMinRange, weapon.aimMaxRange, true);
@@ -293,7 +293,7 @@ public class AimControl : MonoBehaviour
 		case AimState.FadeOut:
 		{
 			if (aimUIControl) { aimUIControl.gameObject.SetActive(false); }
-			if (weekUIControl.gameObject) { weekUIControl.gameObject.SetActive(false); }
+			if (weekUIControl) { weekUIControl.gameObject.SetActive(false); }
 		}
 			break;
 		}

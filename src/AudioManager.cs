@@ -109,12 +109,12 @@ public sealed class AudioManager : Manager<AudioManager>
         {
             foreach (KeyValuePair<int, AudioSource> pair in audioSources)
             {
-                // Null check guards only Stop; Destroy below runs on the entry regardless.
+                // A source already destroyed is skipped.
                 if ((pair.Value != null) && pair.Value.isPlaying)
                 {
                     pair.Value.Stop();
                 }
-                Object.Destroy(pair.Value.gameObject);
+                if (pair.Value != null) Object.Destroy(pair.Value.gameObject);
             }
             audioSources.Clear();
         }

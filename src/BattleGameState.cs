@@ -355,7 +355,8 @@ public class BattleGameState : GameState
 	{
 		Manager<SceneManager>.instance.SendMessageToScene("OnStartBooster", msg.type);
 
-		// A Bad boost clears perfectBoost. Any other boost vibrates the device.
+		// A Bad or missed boost clears perfectBoost. Any boost but Bad vibrates the device.
+		if (msg.type == Enumeration.BoosterType.Miss) perfectBoost = false;
 		if (msg.type == Enumeration.BoosterType.Bad)
 		{
 			perfectBoost = false;

@@ -29,7 +29,8 @@ public sealed class EffectManager : Manager<EffectManager>
             // 销毁游戏中的特效
             foreach (GameObject go in effectList)
             {
-                Object.Destroy(go.gameObject);
+                // An effect destroyed with its parent is skipped.
+                if (go != null) Object.Destroy(go.gameObject);
             }
             effectList.Clear();
             effectList = null;
@@ -60,7 +61,12 @@ public sealed class EffectManager : Manager<EffectManager>
         {
             // 指定作用时间
             float delay = (duration > float.Epsilon) ? duration : system.duration + 1.0f;
-            Object.Destroy(go, delay * Time.timeScale);
+            Object.Destroy(go, delay);
+        }
+        else
+        {
+            // Without a particle system the effect lives until Terminate.
+            effectList.Add(go);
         }
     }
     #endregion

@@ -72,9 +72,9 @@ public class EquipItemScroll : MonoBehaviour {
             }
         }
 
-        // The scroll position is reset before the grid is laid out, then x is forced to 34.
-        scrollView.ResetPosition();
+        // The grid is laid out before the scroll position is reset, then x is forced to 34.
         itemGrid.Reposition();
+        scrollView.ResetPosition();
 
         Vector3 pos = scrollView.transform.localPosition;
         pos.x = 34;

@@ -141,10 +141,9 @@ public class Equipment : MonoBehaviour
         }
 
         GameObject srcObject = equipObj;
-        GameObject itemPrefab = null;
+        GameObject itemPrefab = GetItemPrefab(type, index);
         if (srcObject == null)
         {
-            itemPrefab = GetItemPrefab(type, index);
             srcObject = Singleton<ObjectFactory>.Instance.Create(itemPrefab);
         }
         
@@ -158,8 +157,7 @@ public class Equipment : MonoBehaviour
             Transform weaponNode = CyvaNor.Helper.ObjectUtil.FindChildObject(link, "weapon_item_link_node");
 
             srcObject.transform.parent = weaponNode;
-            // Weapon offsets come from the prefab, so passing equipObj for a weapon leaves
-            // itemPrefab null and fails here.
+            // Weapon offsets come from the item's prefab, also for a weapon object passed in.
             srcObject.transform.localScale = itemPrefab.transform.localScale;
             srcObject.transform.localRotation = itemPrefab.transform.localRotation;
             srcObject.transform.localPosition = itemPrefab.transform.localPosition;
@@ -199,7 +197,7 @@ public class Equipment : MonoBehaviour
 
                 dstSkinRender.bones = dstBoneList;
                 dstSkinRender.sharedMesh = skinmeshRenders[i].sharedMesh;
-                dstSkinRender.materials = skinmeshRenders[i].materials;
+                dstSkinRender.sharedMaterials = skinmeshRenders[i].sharedMaterials;
 
                 if (skinmeshRenders[i].useLightProbes)
                 {
@@ -221,13 +219,13 @@ public class Equipment : MonoBehaviour
                 MeshRenderer dstMeshRend = dstObject.AddComponent(typeof(MeshRenderer)) as MeshRenderer;
                 MeshFilter dstMeshFilt = dstObject.AddComponent(typeof(MeshFilter)) as MeshFilter;
 
-                dstMeshFilt.mesh = srcMeshFilt.mesh;
+                dstMeshFilt.mesh = srcMeshFilt.sharedMesh;
                 dstMeshFilt.sharedMesh = srcMeshFilt.sharedMesh;
                 // A plain mesh is reattached under the upper-layer node with the same name as its
                 // source parent, keeping its local transform.
                 Transform Upper = CyvaNor.Helper.ObjectUtil.FindChildObject(layerControl.UpperLayer, srcMeshRend.transform.parent.gameObject.name);
                 dstMeshRend.transform.parent = Upper;
-                dstMeshRend.materials = srcMeshRend.materials;
+                dstMeshRend.sharedMaterials = srcMeshRend.sharedMaterials;
 
                 dstMeshRend.gameObject.transform.localScale = srcMeshRend.gameObject.transform.localScale;
                 dstMeshRend.gameObject.transform.localPosition = srcMeshRend.gameObject.transform.localPosition;

@@ -36,8 +36,7 @@ public sealed class GameStateManager : MonoSingleton<GameStateManager>
 
         // Level Call Back
         SceneManager.levelPreLoadDelegate += OnLevelPreLoad;
-        // Both level callbacks are registered here and never removed in this class, so they stay
-        // attached after Destory.
+        // Both level callbacks are registered here and removed in Destory.
         SceneManager.levelLoadCompleteDelegat += OnLevelLoadComplete;
     }
 
@@ -81,6 +80,9 @@ public sealed class GameStateManager : MonoSingleton<GameStateManager>
         // still reaches messageQue whenever a state is current.
         nextState = null;
         currentState = null;
+
+        SceneManager.levelPreLoadDelegate -= OnLevelPreLoad;
+        SceneManager.levelLoadCompleteDelegat -= OnLevelLoadComplete;
 
         if (null != stateArray)
         {
@@ -127,12 +129,11 @@ public sealed class GameStateManager : MonoSingleton<GameStateManager>
 
             // 다음 상태로
             currentState = nextState;
-            // OnExit of the old state runs before OnEnter of the new one, and nextState is cleared
-            // only afterwards, so a ChangeState called inside OnEnter is overwritten.
-            currentState.OnEnter();
-
             // 다음 상태 초기화
             nextState = null;
+            // OnExit of the old state runs before OnEnter of the new one. nextState is cleared
+            // first, so a ChangeState called inside OnEnter switches on the next Update.
+            currentState.OnEnter();
         }
 
         // 현재 상태가 존재하면...
@@ -240,12 +241,10 @@ public sealed class GameStateManager : MonoSingleton<GameStateManager>
 
         // 즉시 상태를 변경하고 초기화 시킴.
         currentState = state;
-        // A pending nextState is dropped after this, so a deferred switch requested earlier is
-        // lost.
-        currentState.OnEnter();
-
         // 다음 상태 클리어 시킴.
         nextState = null;
+        // A deferred switch requested earlier is dropped; one requested inside OnEnter is kept.
+        currentState.OnEnter();
     }
 
     // 상태객체 찾아 오기

@@ -198,9 +198,9 @@ public class HpBarController : MonoBehaviour
 	{
 		float startAmount = rivalDamageBar.fillAmount;
 		float evalTime = 0f;
-		// The loop ends only once the damage bar drops below the remain bar. If hpCurve never
-		// reaches 1, the bar sits equal to it and the coroutine keeps running.
-		while(rivalDamageBar.fillAmount >= rivalRemainBar.fillAmount)
+		// The loop ends once the damage bar reaches the remain bar. If hpCurve never reaches 1,
+		// the bar stays above it and the coroutine keeps running.
+		while(rivalDamageBar.fillAmount > rivalRemainBar.fillAmount)
 		{
 			yield return null;
 			evalTime += Time.deltaTime * (1f / effectTime);
@@ -213,7 +213,7 @@ public class HpBarController : MonoBehaviour
 	{
 		float startAmount = playerDamageBar.fillAmount;
 		float evalTime = 0f;
-		while(playerDamageBar.fillAmount >= playerRemainBar.fillAmount)
+		while(playerDamageBar.fillAmount > playerRemainBar.fillAmount)
 		{
 			yield return null;
 			// evalTime reaches 1 after effectTime seconds.

@@ -132,8 +132,8 @@ public class LayerControl : MonoBehaviour {
             }
 
             // When the lower layer lacks the link node, linkedNode is null and the upper layer
-            // ends up unparented.
-            upperLayer.parent = linkedNode;
+            // ends up unparented. A null layer only clears the upper layer.
+            if (upperLayer != null) upperLayer.parent = linkedNode;
         }
 
         return true;

@@ -111,9 +111,11 @@ public sealed class Leaderboard
         int iter = 0;
         foreach(KeyValuePair<string, long> pair in leaderItems)
         {
-            if (iter++ < leaderItems.Count)
+            byte32.Append(pair.Key).Append('=').Append(pair.Value);
+            if (++iter < leaderItems.Count)
                 byte32.Append(',');
         }
+        PlayerPrefs.SetString(PlayerPrefsKey, byte32.ToString());
     }
 }
 
@@ -239,9 +241,11 @@ public sealed class Achievements
         int iter = 0;
         foreach(KeyValuePair<string, int> pair in achieveItems)
         {
-            if (iter++ < achieveItems.Count)
+            byte32.Append(pair.Key).Append('=').Append(pair.Value);
+            if (++iter < achieveItems.Count)
                 byte32.Append(',');
         }
+        PlayerPrefs.SetString(PlayerPrefsKey, byte32.ToString());
     }
 }
 
@@ -426,8 +430,16 @@ public sealed class GooglePlayManager : Singleton<GooglePlayManager>
                 GooglePlayManager.Instance.UnlockAchievement(Achievements.outstanding_victory);
                 break;
 
+            case 7:
+                GooglePlayManager.Instance.UnlockAchievement(Achievements.hall_of_jewelery);
+                break;
+
             case 10:
                 GooglePlayManager.Instance.UnlockAchievement(Achievements.bloody_scythe);
+                break;
+
+            case 19:
+                GooglePlayManager.Instance.UnlockAchievement(Achievements.fatal_victory);
                 break;
 
             case 25:

@@ -15,9 +15,9 @@ public class PanTouchControl : MonoBehaviour {
         {
             Vector3 charAngle = transform.eulerAngles;
             float panDir = Mathf.Sign(deltaForce.x) * -3.3f;
-            // A drag across the full screen width turns 360 × 3.3 = 1188 degrees; the direction
-            // comes from the sign of x only, while the size uses the full delta length.
-            charAngle.y += (deltaForce.magnitude / Screen.width) * (360 * panDir);
+            // A drag across the full screen width turns 360 × 3.3 = 1188 degrees; only the
+            // horizontal part of the drag turns it.
+            charAngle.y += (Mathf.Abs(deltaForce.x) / Screen.width) * (360 * panDir);
         
             transform.eulerAngles = charAngle;
         }

@@ -21,6 +21,7 @@ public class PrepareController : MonoBehaviour
 	{
 		roundLabel.alpha = 0f;
 		roundCount.alpha = 0f;
+		if(titlePrefab != null) uiAnchor = titlePrefab.GetComponent<UIAnchor>();
 	}
 	
 	// Use this for initialization
@@ -53,8 +54,7 @@ public class PrepareController : MonoBehaviour
 	
 	public void StartMode()
 	{
-		// uiAnchor is never assigned in this class, so the animation starts only if it is set
-		// elsewhere.
+		// uiAnchor is the title's anchor, so the animation starts only if the title has one.
 		if(uiAnchor != null)
 		{
 			StartCoroutine("StartModeTitleAnim");

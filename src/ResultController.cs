@@ -257,12 +257,12 @@ public class ResultController : MonoBehaviour
         // The label is rounded, so counting continues from the shown whole number.
         float score = float.Parse(rankLabel.text);
         float totalScore = score + addScore;
-        // At 3000 per second, adding 1670 takes about 0.56 seconds; the last step overshoots, so
-        // the shown value can end above the total.
+        // At 3000 per second, adding 1670 takes about 0.56 seconds; the last step stops at the
+        // total.
         while(score < totalScore)
         {
             yield return null;
-            score += Time.deltaTime * 3000.0f;
+            score = Mathf.Min(score + Time.deltaTime * 3000.0f, totalScore);
             SetRankScore(score);
         }
     }
@@ -274,7 +274,7 @@ public class ResultController : MonoBehaviour
         while(gold < totalGold)
         {
             yield return null;
-            gold += Time.deltaTime * 3000.0f;
+            gold = Mathf.Min(gold + Time.deltaTime * 3000.0f, totalGold);
             SetGold(gold);
         }
     }
@@ -287,7 +287,7 @@ public class ResultController : MonoBehaviour
         {
             yield return null;
             // 50 per second, so adding 24 takes about half a second.
-            exp += Time.deltaTime * 50;
+            exp = Mathf.Min(exp + Time.deltaTime * 50, totalExp);
             SetExp(exp);
         }
     }

@@ -265,5 +265,6 @@ public class StageListView : MonoBehaviour {
                 SetBattleState(stage, 2);
             }
 		}
+		uiGrid.Reposition();
 	}
 }

@@ -31,8 +31,8 @@ public class TotalSpeedController : MonoBehaviour
 
 	public void SetSpeedState(bool isFaster)
 	{
-		// Faster turns the arrow 180 degrees and colours the arrow; slower resets the rotation but
-		// colours the speed label instead, so each branch leaves the other's colour as it was.
+		// Faster turns the arrow 180 degrees and colours it green; slower resets the rotation and
+		// colours it red.
 		if(isFaster)
 		{
 			relativeArrow.transform.localRotation = Quaternion.Euler(new Vector3(0.0f, 0.0f, 180.0f));
@@ -41,7 +41,7 @@ public class TotalSpeedController : MonoBehaviour
 		else
 		{
 			relativeArrow.transform.localRotation = Quaternion.Euler(Vector3.zero);
-			speedLabel.color = Color.red;
+			relativeArrow.color = Color.red;
 		}
 	}
 }

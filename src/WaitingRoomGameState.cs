@@ -114,8 +114,8 @@ public class WaitingRoomGameState : GameState
         {
 			case SceneType.Lobby:
             {
-                // The rival reference is cleared on return to the lobby. The object itself
-                // survives because of DontDestroyOnLoad.
+                // Clearing the rival reference on return to the lobby destroys the rival
+                // object through the setter.
                 Manager<SceneManager>.instance.RivalObject = null;
 
 				// Lobby로 전환

@@ -31,17 +31,19 @@ namespace Tests
             Assert.Matches("round 2: player deals [1-9][0-9]*, .*, Draw\n", battle);
             Assert.Matches("round 3: player deals [1-9][0-9]*, .*, Victory\n", battle);
             Assert.Contains("sound: play sound/bgm_victory (loop)", battle);
+            Assert.Contains("achievement ACHIEVEMENT_ID_PERFECT_BOOST unlocked", battle);
             Assert.DoesNotContain("exception", battle);
         }
 
         [Fact]
         public void MissedStrikesDealNothingAndLoseTheBattle()
         {
-            string battle = Device.InLobby().PlayBattle(false);
+            string battle = Device.InLobby().PlayBattle(false, boost: false);
 
             Assert.Matches("round 1: player deals 0, rival deals 2[0-9], hp [0-9]+ : 120, DrawDefeat\n", battle);
             Assert.Matches("round 3: player deals 0, .*, Defeat\n", battle);
             Assert.Contains("sound: play sound/bgm_defeat (loop)", battle);
+            Assert.DoesNotContain("PERFECT_BOOST", battle);
         }
 
         [Fact]

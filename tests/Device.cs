@@ -61,9 +61,9 @@ namespace Tests
 
         /// <summary>From the lobby, the mode's battle played to its result screen: tutorials closed
         /// as they come, a tap in each perfect-start window and on the spur gauge and, when strike is
-        /// set, a strike as soon as the attack is ready; a null mode starts from the waiting room.
-        /// Returns what was printed.</summary>
-        public string PlayBattle(bool strike, string mode = "hero_battle_btn")
+        /// set, a strike as soon as the attack is ready; a null mode starts from the waiting room;
+        /// boost false leaves the perfect-start window untapped. Returns what was printed.</summary>
+        public string PlayBattle(bool strike, string mode = "hero_battle_btn", bool boost = true)
         {
             int start = output.GetStringBuilder().Length;
             if (mode != null)
@@ -87,7 +87,10 @@ namespace Tests
                 }
                 else if (screen.Contains("[ready_1]") && !boosted)
                 {
-                    Run("frames 12", "tap");
+                    if (boost)
+                    {
+                        Run("frames 12", "tap");
+                    }
                     boosted = true;
                     spurred = false;
                     struck = false;

@@ -15,6 +15,8 @@ namespace Tests
             Assert.Contains("ui_reward_popup_prefab(Clone)", result);
             Assert.Contains("level_count \"2\"", result);
             Assert.Contains("reward_gold \"100\"", result);
+            Assert.Contains("rank_label \"2670\"", result);
+            Assert.Contains("exp_label \"49\"", result);
             Assert.Contains("Play Games: achievement YOUR_ACHIEVEMENT_FIRST_WIN_ID unlocked", result);
 
             Assert.DoesNotContain("ui_reward_popup_prefab(Clone)", device.Run("click reward_ok_button", "frames 60", "show"));
