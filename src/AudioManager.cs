@@ -110,11 +110,14 @@ public sealed class AudioManager : Manager<AudioManager>
             foreach (KeyValuePair<int, AudioSource> pair in audioSources)
             {
                 // A source already destroyed is skipped.
-                if ((pair.Value != null) && pair.Value.isPlaying)
+                if (pair.Value != null)
                 {
-                    pair.Value.Stop();
+                    if (pair.Value.isPlaying)
+                    {
+                        pair.Value.Stop();
+                    }
+                    Object.Destroy(pair.Value.gameObject);
                 }
-                if (pair.Value != null) Object.Destroy(pair.Value.gameObject);
             }
             audioSources.Clear();
         }
