@@ -105,8 +105,8 @@ public class Ability : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		common = GetComponent<Common>() as Common;
-		equipment = GetComponent<Equipment>() as Equipment;
+		common = GetComponent<Common>();
+		equipment = GetComponent<Equipment>();
 
 		if (common.isPlayer) //	플레이어일 경우
 		{
@@ -334,7 +334,7 @@ public class Ability : MonoBehaviour
 		// still gives only one level.
 		if (curExp >= data.lvExp) // 다음 레벨로 갈 수가 있다.
 		{
-			Inventory inventory = (Inventory)GetComponent<Inventory>();
+			Inventory inventory = GetComponent<Inventory>();
 
 			int MaxLevelCount = Singleton<SystemTable>.instance.Data.maxCharLevelCount; // 최대 레벨
 

@@ -65,15 +65,15 @@ public class AimControl : MonoBehaviour
 		{
 			enabled = true;
 
-			if (action == null) { action = GetComponent<ActionControl>() as ActionControl; }
-			if ((ravalObj != null) && (rivalAction == null)) { rivalAction = ravalObj.GetComponent<ActionControl>() as ActionControl; }
+			if (action == null) { action = GetComponent<ActionControl>(); }
+			if ((ravalObj != null) && (rivalAction == null)) { rivalAction = ravalObj.GetComponent<ActionControl>(); }
 
 			if (MonoSingleton<UIManager>.Instance.aimingPrefab != null)
 			{
 				GameObject obj = NGUITools.AddChild(MonoSingleton<UIManager>.Instance.RootObject, MonoSingleton<UIManager>.Instance.aimingPrefab);
 				obj.SetActive(false);
 				
-				aimUIControl = obj.GetComponent<AimingController>() as AimingController;
+				aimUIControl = obj.GetComponent<AimingController>();
 			}
 
 			if (MonoSingleton<UIManager>.Instance.weakPointPrefab != null)
@@ -81,7 +81,7 @@ public class AimControl : MonoBehaviour
 				GameObject obj = NGUITools.AddChild(MonoSingleton<UIManager>.Instance.RootObject, MonoSingleton<UIManager>.Instance.weakPointPrefab);
 				obj.SetActive(false);
 
-				weekUIControl = obj.GetComponent<WeakPointController>() as WeakPointController;
+				weekUIControl = obj.GetComponent<WeakPointController>();
 			}
 		}
 		else
@@ -224,7 +224,7 @@ public class AimControl : MonoBehaviour
 			
 			weakPointDisappearaDist = Singleton<SystemTable>.instance.Data.weakPointDisappearaDist;
 
-			Equipment equip = GetComponent<Equipment>() as Equipment;
+			Equipment equip = GetComponent<Equipment>();
 
 			if (equip)
 			{

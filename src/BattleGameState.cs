@@ -305,7 +305,7 @@ public class BattleGameState : GameState
 
 				playerAbility.AddExp(gainExp);
 
-				int bonusGold = (int)(gainExp);
+				int bonusGold = gainExp;
 				playerInventory.AddGold(bonusGold);
 			}
 		}

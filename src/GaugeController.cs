@@ -73,7 +73,7 @@ public class GaugeController : MonoBehaviour
 	public void OnFadeinFinished()
 	{
 		// The sweep starts only after the tutorial callback, so taps before that are ignored.
-		TutorialSpur.OnShow((System.Action)(() =>
+		TutorialSpur.OnShow(() =>
 		{
 			if(gaugeArrow != null)
 			{
@@ -93,7 +93,7 @@ public class GaugeController : MonoBehaviour
 					}
 				}
 			}
-		}));
+		});
 	}
 
 	// Use this for initialization

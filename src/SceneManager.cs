@@ -136,7 +136,7 @@ public sealed class SceneManager : CyvaNor.Pattern.Manager<SceneManager>
 		// is the first load.
 		prevLoadScene = curLoadScene;
 
-		loadOperation = Application.LoadLevelAsync((int)loadLevel);
+		loadOperation = Application.LoadLevelAsync(loadLevel);
 
 		curLoadScene = scene;
 

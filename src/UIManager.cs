@@ -287,7 +287,7 @@ public sealed class UIManager : MonoSingleton<UIManager>
         {
             // The controller is looked up once and then cached. Every SetLoading* method repeats
             // this lookup, so any of them can be called first.
-            loadingComponent = loadingObject.GetComponentInChildren<LoadingTweeningController>() as LoadingTweeningController;
+            loadingComponent = loadingObject.GetComponentInChildren<LoadingTweeningController>();
         }
         loadingComponent.SetProgressValue(value);
     }
@@ -301,7 +301,7 @@ public sealed class UIManager : MonoSingleton<UIManager>
 
         if (loadingComponent == null)
         {
-            loadingComponent = loadingObject.GetComponentInChildren<LoadingTweeningController>() as LoadingTweeningController;
+            loadingComponent = loadingObject.GetComponentInChildren<LoadingTweeningController>();
         }
         loadingComponent.SetLabel(text);
     }
@@ -315,7 +315,7 @@ public sealed class UIManager : MonoSingleton<UIManager>
 
         if (loadingComponent == null)
         {
-            loadingComponent = loadingObject.GetComponentInChildren<LoadingTweeningController>() as LoadingTweeningController;
+            loadingComponent = loadingObject.GetComponentInChildren<LoadingTweeningController>();
         }
 
         loadingComponent.SetTooltip(enable);
@@ -330,7 +330,7 @@ public sealed class UIManager : MonoSingleton<UIManager>
 
         if (loadingComponent == null)
         {
-            loadingComponent = loadingObject.GetComponentInChildren<LoadingTweeningController>() as LoadingTweeningController;
+            loadingComponent = loadingObject.GetComponentInChildren<LoadingTweeningController>();
         }
         Texture tex = null;
         // An empty path passes a null texture to SetBackground instead of looking one up in the
