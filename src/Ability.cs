@@ -71,9 +71,7 @@ public class Ability : MonoBehaviour
 	{ 
 		get 
 		{ 
-			float damage = Mathf.Round(inherentAtkDamage * aimDamageRate);
-
-			return damage;
+			return Mathf.Round(inherentAtkDamage * aimDamageRate);
 		} 
 	}
 
@@ -82,9 +80,7 @@ public class Ability : MonoBehaviour
 	{
 		get
 		{
-			float critical = inherentCriticalRate + aimCriticalRate;
-
-			return critical;
+			return inherentCriticalRate + aimCriticalRate;
 		}
 	}
 

@@ -90,8 +90,7 @@ public class EquipItemInfoView : MonoBehaviour
         NGUIToolsEx.SetLabelText(equipLevelLabel, item.equipLevel);
         NGUIToolsEx.SetLabelText(enchantLevelLabel, item.enchantLevel);
 
-        UIAtlas itemAtlas = atlas;
-        NGUIToolsEx.SetSpriteImage(itemIconSprite, itemAtlas, item.icon);
+        NGUIToolsEx.SetSpriteImage(itemIconSprite, atlas, item.icon);
 
         bool activeButton = false;
         // Owned items turn off buy, and equip is enabled only when the item is not already

@@ -532,8 +532,7 @@ public sealed class GameStateManager : MonoSingleton<GameStateManager>
         Inventory inventory = go.AddComponent<Inventory>();
         // When saved inventory prefs load, the equipped items are not added again, which avoids
         // duplicates.
-        bool pref = inventory.GetPlayerPrefs();
-        if (false == pref)
+        if (false == inventory.GetPlayerPrefs())
         {
             inventory.AddItem((int)ItemType.Mount, mountItemIndex);
             inventory.AddItem((int)ItemType.Helmet, msg.userData.equipItems[(int)ItemType.Helmet]);

@@ -56,8 +56,7 @@ public class GaugeController : MonoBehaviour
 		Transform spur = transform.Find("spur_gauge");
 		if (spur != null)
 		{
-			TweenPosition tp = spur.GetComponent<TweenPosition>();
-			tp.Toggle();
+			spur.GetComponent<TweenPosition>().Toggle();
 		}
 
 		// Clearing the tween stops Update from reading it during the one-second destroy delay.

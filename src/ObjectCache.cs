@@ -155,8 +155,7 @@ public sealed class ObjectFactory : CyvaNor.Pattern.Singleton<ObjectFactory>
 
 		// Objects with an Ability are hidden at once and destroyed 0.1 seconds later; all others
 		// are destroyed at the end of the frame.
-		Ability objectAbility = objectToDestroy.GetComponent<Ability>();
-		if (objectAbility != null) {
+		if (objectToDestroy.GetComponent<Ability>() != null) {
 			objectToDestroy.SetActive(false);
 			Destroy(objectToDestroy, 0.1f);
 		}

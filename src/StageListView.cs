@@ -33,8 +33,7 @@ public class StageListView : MonoBehaviour {
             return;
         }
 
-        int childCnt = uiGrid.transform.childCount;
-        if (childCnt != 1) {
+        if (uiGrid.transform.childCount != 1) {
             return;
         }
 

@@ -534,7 +534,6 @@ public sealed class UIManager : MonoSingleton<UIManager>
 
     private bool OnCreateRival(CreateRival msg)
     {
-        GameObject rivalObject = null;
         MatchingReadyController controller = null;
 
         if (rootObject == null)
@@ -542,10 +541,9 @@ public sealed class UIManager : MonoSingleton<UIManager>
             return false;
         }
 
-        rivalObject = rootObject;
         // The matching-ready controller is searched for anywhere under the UI root. If none is
         // present, the message is ignored.
-        controller = rivalObject.transform.GetComponentInChildren<MatchingReadyController>();
+        controller = rootObject.transform.GetComponentInChildren<MatchingReadyController>();
 
         if (controller == null)
         {

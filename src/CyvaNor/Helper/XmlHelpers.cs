@@ -21,8 +21,7 @@ namespace CyvaNor.Helper
                 XmlSerializer serializer = new XmlSerializer(typeof(T));
                 using (StringReader reader = new StringReader(xml))
                 {
-                    T data = (T)serializer.Deserialize(reader);
-                    result = data;
+                    result = (T)serializer.Deserialize(reader);
                 }
                 return true;
             }
