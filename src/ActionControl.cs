@@ -194,11 +194,11 @@ public class ActionControl : MonoBehaviour {
             // ActionEvent is added once per animator and given the index it belongs to.
             if (animators[0].gameObject.GetComponent<ActionEvent>() == null) {
                 ActionEvent actionEvent = animators[0].gameObject.AddComponent<ActionEvent>();
-                actionEvent.layerIndex = 0;
+                actionEvent.layerIndex = (int)LayerIndex.Base;
             }
             if (animators[1].gameObject.GetComponent<ActionEvent>() == null) {
                 ActionEvent actionEvent = animators[1].gameObject.AddComponent<ActionEvent>();
-                actionEvent.layerIndex = 1;
+                actionEvent.layerIndex = (int)LayerIndex.UpperBody;
             }
             Common common = gameObject.GetComponent<Common>();
             // Player and rival get different controller assets. An object without Common is

@@ -105,7 +105,7 @@ public class AimAction : ActionState
         // Checked before the transition guard, on animator 1. At half of the attack clip the
         // parameter moves to Aimed, so the result is sent only once.
         if (curAction == ActionCode.Attack) {
-            AnimatorStateInfo curState = action.GetCurrentAnimatorStateInfo(1);
+            AnimatorStateInfo curState = action.GetCurrentAnimatorStateInfo((int)LayerIndex.UpperBody);
             if (curState.nameHash == aimAttackHash && curState.normalizedTime >= 0.5f) {
                 action.SetActionStateParam(ActionCode.Aimed);
 
@@ -118,12 +118,12 @@ public class AimAction : ActionState
             }
         }
         // Nothing below runs while animator 0 is blending.
-        if (action.IsInTransition(0)) {
+        if (action.IsInTransition((int)LayerIndex.Base)) {
             return;
         }
 
-        AnimatorStateInfo curInfo = action.GetCurrentAnimatorStateInfo(0);
-        AnimatorStateInfo nextInfo = action.GetNextAnimatorStateInfo(0);
+        AnimatorStateInfo curInfo = action.GetCurrentAnimatorStateInfo((int)LayerIndex.Base);
+        AnimatorStateInfo nextInfo = action.GetNextAnimatorStateInfo((int)LayerIndex.Base);
         if (curInfo.nameHash == aimingHash || curInfo.nameHash == aimFadeInHash) {
             // Switches to AttackReady once, as soon as the rival is within the table distance.
             if (action.GetActionStateParam() != ActionCode.AttackReady) {
@@ -326,13 +326,11 @@ public class BattleAction : ActionState
             return false;
         }
 
-        AnimatorStateInfo curState = action.GetCurrentAnimatorStateInfo(0);
+        AnimatorStateInfo curState = action.GetCurrentAnimatorStateInfo((int)LayerIndex.Base);
         // Speed follows a curve over this rider's clip's normalized time. The opponent is held at
         // 0 every frame.
         if (isSlowAnimTime) {
-            float cTime = curState.normalizedTime;
-            float speed = CurveManager.instance.GetDefeatAnimSpeedCurveEvaluate(cTime);
-            action.AnimSpeed = speed;
+            action.AnimSpeed = CurveManager.instance.GetDefeatAnimSpeedCurveEvaluate(curState.normalizedTime);
             if (rivalAction != null) {
                 rivalAction.AnimSpeed = 0f;
             }
@@ -499,7 +497,7 @@ public class BoosterAction : ActionState
 
     protected override void OnAnimatorStateTransition(AnimatorTransitionInfo transState)
     {
-        AnimatorStateInfo nextInfo = action.GetNextAnimatorStateInfo(0);
+        AnimatorStateInfo nextInfo = action.GetNextAnimatorStateInfo((int)LayerIndex.Base);
 
         // Either sprint clip as the transition target queues Sprint. Repeated calls during the
         // blend request the same code.
@@ -564,8 +562,8 @@ public class EmotionAction : ActionState
 
     protected override void OnAnimatorStateTransition(AnimatorTransitionInfo transState)
     {
-        AnimatorStateInfo curInfo = action.GetCurrentAnimatorStateInfo(0);
-        AnimatorStateInfo nextInfo = action.GetNextAnimatorStateInfo(0);
+        AnimatorStateInfo curInfo = action.GetCurrentAnimatorStateInfo((int)LayerIndex.Base);
+        AnimatorStateInfo nextInfo = action.GetNextAnimatorStateInfo((int)LayerIndex.Base);
 
         // Returns to Idle only when the emotion clip blends into idle.
         if (curInfo.IsName("Base Layer.anim_empire_knight_emotion") &&

@@ -79,7 +79,7 @@ public abstract class ActionState : FsmState, IAction
             return true;
         }
 
-        AnimatorStateInfo animState = action.GetCurrentAnimatorStateInfo(0);
+        AnimatorStateInfo animState = action.GetCurrentAnimatorStateInfo((int)LayerIndex.Base);
         // Begin fires once per clip change. Transition fires every frame a transition runs. Exit
         // fires every frame from 95% of a non-looping clip until the clip changes, so Exit
         // handlers must tolerate repeats.
@@ -88,8 +88,8 @@ public abstract class ActionState : FsmState, IAction
 
             curAnimHash = animState.nameHash;
         } else {
-            if (action.IsInTransition(0)) {
-                OnAnimatorStateTransition(action.GetAnimatorTransitionInfo(0));
+            if (action.IsInTransition((int)LayerIndex.Base)) {
+                OnAnimatorStateTransition(action.GetAnimatorTransitionInfo((int)LayerIndex.Base));
             }
 
             if (animState.normalizedTime >= 0.95f && animState.loop == false) {

@@ -259,8 +259,8 @@ public class BattleGameState : GameState
 		boostState = BoosterState.Finish;
 		// Cleared so the next round collects a fresh pair of aim results.
 		revAimResults.Clear();
-		Transform playerSpawn = Manager<SceneManager>.instance.GetSpawnPoint(0);
-		Transform rivalSpawn = Manager<SceneManager>.instance.GetSpawnPoint(1);
+		Transform playerSpawn = Manager<SceneManager>.instance.GetSpawnPoint((int)Enumeration.PivotType.Player);
+		Transform rivalSpawn = Manager<SceneManager>.instance.GetSpawnPoint((int)Enumeration.PivotType.Rival);
         if (playerSpawn)
 		{
 			playerObject.transform.position = playerSpawn.position;

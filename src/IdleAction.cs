@@ -34,7 +34,7 @@ public class IdleAction : ActionState
 	public override bool Update()
 	{
 		if (base.Update() == false) return false;
-		AnimatorStateInfo animState = action.GetCurrentAnimatorStateInfo(0);
+		AnimatorStateInfo animState = action.GetCurrentAnimatorStateInfo((int)Enumeration.LayerIndex.Base);
 		// Once the round-ready clip passes 58% of its length, the knight starts moving forward at
 		// half its normal translate speed.
 		if (animState.IsName("Base Layer.anim_empire_knight_round_ready") && animState.normalizedTime >= 0.58f) SetTranslate(ability.TranslateSpeed * 0.5f);

@@ -98,11 +98,11 @@ public sealed class InputManager
                 touch.phase == TouchPhase.Moved ||
                 touch.phase == TouchPhase.Stationary)
             {
-                return 1;
+                return TouchState.TOUCH_STATE_BEGAN;
             }
             else if (touch.phase == TouchPhase.Ended)
             {
-                return 2;
+                return TouchState.Tap;
             }
         }
 
@@ -137,7 +137,7 @@ public sealed class InputManager
             }
             else if (touch.phase == TouchPhase.Ended)
             {
-                return 2;
+                return TouchPadTouchState.Tapped;
             }
         }
 

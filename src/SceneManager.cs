@@ -189,9 +189,9 @@ public sealed class SceneManager : CyvaNor.Pattern.Manager<SceneManager>
 		}
 
 		// active player object and attach to the spawning point.
-		AttachObject(playerObject, 0);
+		AttachObject(playerObject, (int)Enumeration.PivotType.Player);
 		// active rival object
-		AttachObject(rivalObject, 1);
+		AttachObject(rivalObject, (int)Enumeration.PivotType.Rival);
 
 		// load complete!!!
 		if (levelLoadCompleteDelegat != null) {

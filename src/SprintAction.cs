@@ -50,7 +50,7 @@ public class SprintAction : ActionState
 		{
 			// The spur bar hides once the clip is past 90%. Clearing the flag makes HideSpur run
 			// only once per sprint.
-			if (action.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.9f)
+			if (action.GetCurrentAnimatorStateInfo((int)Enumeration.LayerIndex.Base).normalizedTime > 0.9f)
 			{
 				showSpurBar = false;
 				CyvaNor.Pattern.MonoSingleton<UIManager>.Instance.HideSpur();

@@ -189,8 +189,8 @@ public class UserInfoController : MonoBehaviour {
 	/// The application quits only when Ok is chosen; Cancel just closes the prompt.
 	/// </summary>
 	public void OnExitClick() {
-		string title = Singleton<StringTable>.Instance.GetString(StringType.UI, 10);
-		string content = Singleton<StringTable>.Instance.GetString(StringType.UI, 11);
+		string title = Singleton<StringTable>.Instance.GetString(StringType.UI, (int)UIMessageString.QuitMessageTitle);
+		string content = Singleton<StringTable>.Instance.GetString(StringType.UI, (int)UIMessageString.QuitMessage);
 		MessageBox.OnShow(MsgType.OkCancel, title, content, delegate(MsgType ret){
 			if (ret == MsgType.Ok)
 				Application.Quit();
