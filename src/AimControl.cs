@@ -336,21 +336,21 @@ public class AimControl : MonoBehaviour
 	public AimRangeType GetAimingRange()
 	{
 		Vector3 raval = Camera.main.WorldToScreenPoint (ravalAim.position);
-		Vector2 result = Vector2.zero;
+		Vector2 offset = Vector2.zero;
 		
-		result.x = raval.x - mouseMove.x;
-		result.y = raval.y - mouseMove.y;
+		offset.x = raval.x - mouseMove.x;
+		offset.y = raval.y - mouseMove.y;
 		
 		AimRangeType type = AimRangeType.Miss;
 		
 		// Grading uses the pixel distance between the rival's screen point and the cursor. Within
 		// the perfect radius it is Perfect, within the normal radius it is Normal, and otherwise
 		// it is Miss.
-		if (result.magnitude <= Singleton<SystemTable>.instance.Data.aimRangePerfectPixel)
+		if (offset.magnitude <= Singleton<SystemTable>.instance.Data.aimRangePerfectPixel)
 		{
 			type = AimRangeType.Perfect;
 		}
-		else if (result.magnitude <= Singleton<SystemTable>.instance.Data.aimRangeNormalPixel) 
+		else if (offset.magnitude <= Singleton<SystemTable>.instance.Data.aimRangeNormalPixel) 
 		{
 			type = AimRangeType.Normal;
 		}

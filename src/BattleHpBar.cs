@@ -33,8 +33,8 @@ public class BattleHpBar : MonoBehaviour
         var rivalAbility = rivalObj.GetComponent<Ability>();
         // A zero current HP gives exactly 0 without dividing; a zero MaxHp with nonzero current HP
         // still divides by zero.
-        var param = rivalAbility.CurHp == 0 ? 0 : rivalAbility.CurHp / ((float)rivalAbility.MaxHp);
-        SetItemProp(rivalHpBar, param);
+        var hpRate = rivalAbility.CurHp == 0 ? 0 : rivalAbility.CurHp / rivalAbility.MaxHp;
+        SetHpRate(rivalHpBar, hpRate);
     }
 
     void OnDamage(float curHp)
@@ -42,9 +42,9 @@ public class BattleHpBar : MonoBehaviour
         GameObject playerObj = CyvaNor.Pattern.Manager<SceneManager>.instance.PlayerObject;
 
         var playerAbility = playerObj.GetComponent<Ability>();
-        var param = playerAbility.CurHp == 0 ? 0 : playerAbility.CurHp / ((float)playerAbility.MaxHp);
+        var hpRate = playerAbility.CurHp == 0 ? 0 : playerAbility.CurHp / playerAbility.MaxHp;
 
-        SetItemProp(playerHpBar, param);
+        SetHpRate(playerHpBar, hpRate);
     }
 
     void SetHpBar(GameObject obj, UIProgressBarEx hpBar, UILabel nameLabel)
@@ -63,18 +63,18 @@ public class BattleHpBar : MonoBehaviour
             hpBar.mCompLerpPow = 2;
             hpBar.mValueLerpPow = 10;
 
-            var param = ability.CurHp == 0 ? 0 : ability.CurHp / ((float)ability.MaxHp);
+            var hpRate = ability.CurHp == 0 ? 0 : ability.CurHp / ability.MaxHp;
 
-            SetItemProp(hpBar, param);
+            SetHpRate(hpBar, hpRate);
         }
     }
 
-    void SetItemProp(UIProgressBarEx hpBar, float param)
+    void SetHpRate(UIProgressBarEx hpBar, float hpRate)
     {
         if (hpBar == null)
             return;
-        hpBar.value = param;
-        hpBar.comparison = param;
+        hpBar.value = hpRate;
+        hpBar.comparison = hpRate;
         // The bar is activated only after its values are set, so it never shows stale values.
         hpBar.gameObject.SetActive(true);
     }

@@ -154,7 +154,7 @@ public class BattleResultWindow : MonoBehaviour
 		int battleGold = 0;
 		int winBonus = 0;
 		int perfectStartBonus = 0;
-		int perfectBoostBonus = 0;
+		int perfectSpurBonus = 0;
 		int perfectHitBonus  = 0;
 
 		if (SceneManager.instance.LoadMode == Enum.ModeType.Practice)
@@ -182,7 +182,7 @@ public class BattleResultWindow : MonoBehaviour
 			// Perfect bonuses are paid win or lose: 20 per perfect start, 5 per perfect shift, 25
 			// per perfect hit.
 			perfectStartBonus  = ( playerAbil.boostPerfectCount * 20);
-			perfectBoostBonus = ( playerAbil.spurPerfectCount  * 5);
+			perfectSpurBonus = ( playerAbil.spurPerfectCount  * 5);
 			perfectHitBonus   = ( playerAim.aimPerfectCount    * 25);
 		}
 
@@ -191,10 +191,10 @@ public class BattleResultWindow : MonoBehaviour
 		battlePrize.SetLabelText(battleGold);
 		winningBonus.SetLabelText(winBonus);
 		perfectStart.SetLabelText(perfectStartBonus);
-		perfectShifts.SetLabelText(perfectBoostBonus);
+		perfectShifts.SetLabelText(perfectSpurBonus);
 		prefectHit.SetLabelText(perfectHitBonus);
 
-		totalBonusGold = battleGold + winBonus + perfectStartBonus + perfectBoostBonus + perfectHitBonus;
+		totalBonusGold = battleGold + winBonus + perfectStartBonus + perfectSpurBonus + perfectHitBonus;
 		// The total starts at 0 and Update counts it up to totalBonusGold.
 		totalBonus.SetLabelText(0);
 	}

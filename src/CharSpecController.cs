@@ -60,12 +60,12 @@ public class CharSpecController : MonoBehaviour
 
         levelUpCost = levelUpCostTransform.GetComponent<UILabel>();
 
-        GameObject gameObject = SceneManager.instance.PlayerObject;
+        GameObject playerObject = SceneManager.instance.PlayerObject;
 
-        if ( gameObject == null )
+        if ( playerObject == null )
             return;
 
-        playerInfo = gameObject.GetComponent<Common>();
+        playerInfo = playerObject.GetComponent<Common>();
         if ( playerInfo == null )
             return;
 

@@ -206,7 +206,7 @@ public class EquipItemPropView : MonoBehaviour {
     /// amount is the larger of the two values, so both ratios fall in 0..1. For example, old 40 and
     /// new 50 give amount 50, ratios 0.8 and 1.0, value 0.8, comparison 1.0 and delta +0.2.
     /// </summary>
-    private void SetItemProp(int index, string title, float amount, float param1, float param2) {
+    private void SetItemProp(int index, string title, float amount, float oldValue, float newValue) {
         if (progressBars == null || progressBars.Length <= index) {
             return;
         }
@@ -216,19 +216,19 @@ public class EquipItemPropView : MonoBehaviour {
         progressBar.mValueLerpPow = 3f;
         progressBar.mCompLerpPow = 4f;
         
-        float p1 = amount - (amount - param1);
-        float p2 = amount - (amount - param2);
+        float oldRatio = amount - (amount - oldValue);
+        float newRatio = amount - (amount - newValue);
 
         // A zero stat gives a ratio of 0 without dividing. This also covers the case where both
         // values are 0 and amount is 0.
-        p1 = p1 == 0 ? 0 : p1 / amount;
-        p2 = p2 == 0 ? 0 : p2 / amount;
+        oldRatio = oldRatio == 0 ? 0 : oldRatio / amount;
+        newRatio = newRatio == 0 ? 0 : newRatio / amount;
 
         // The bar fills to the weaker item, and the comparison segment reaches the stronger one.
-        progressBar.value = Mathf.Min(p1, p2);
-        progressBar.comparison = Mathf.Max(p1, p2);
+        progressBar.value = Mathf.Min(oldRatio, newRatio);
+        progressBar.comparison = Mathf.Max(oldRatio, newRatio);
         // The sign of the delta is positive when the selected item beats the equipped one.
-        progressBar.compDalta = p2 - p1;
+        progressBar.compDalta = newRatio - oldRatio;
 
         NGUIToolsEx.SetLabelText(titleLabel[index], title);
         progressBar.gameObject.SetActive(true);

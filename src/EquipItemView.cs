@@ -354,9 +354,9 @@ public class EquipItemView : MonoBehaviour
                 // reply. Only a result of 1 equips the item.
                 MonoSingleton<NetManager>.Instance.SendItemBuy(itemType, itemIndex);
                 string setItemMsg = Singleton<StringTable>.Instance.GetString(StringType.UI, 105);
-                MonoSingleton<UIManager>.Instance.MessageBox(MsgType.OkCancel, title, setItemMsg, (equipType) =>
+                MonoSingleton<UIManager>.Instance.MessageBox(MsgType.OkCancel, title, setItemMsg, (result) =>
                 {
-                    if (equipType == 1)
+                    if (result == 1)
                     {
                         Singleton<ShopManager>.Instance.SelShopItem(itemType, itemIndex);
                         MonoSingleton<UIManager>.Instance.SetEquipItem();

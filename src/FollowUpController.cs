@@ -295,12 +295,12 @@ public class FollowUpController : MonoBehaviour
 	/// </summary>
 	void GaugeAnimation(int gap, int unit, UIWidget widget) 
 	{
-		int create = gap / unit;
+		int widthIncrease = gap / unit;
 		// Raising depth draws the growing gauge over its neighbour. Calling this again raises it
 		// further.
 		widget.depth++;
 		
-		TweenWidth tw = TweenWidth.Begin(widget, moveAnimationTime, widget.width + create);
+		TweenWidth tw = TweenWidth.Begin(widget, moveAnimationTime, widget.width + widthIncrease);
 		tw.method = UITweener.Method.EaseOut;
 	}
 	

@@ -542,9 +542,9 @@ public sealed class GameStateManager : MonoSingleton<GameStateManager>
 
         ///////////////////////////////////////
         // AimControl
-        AimControl aictrl = go.AddComponent<AimControl>();
+        AimControl aimControl = go.AddComponent<AimControl>();
         // Aiming stays off until a later state enables it.
-        aictrl.enabled = false;
+        aimControl.enabled = false;
 
         // 삭제 불가능하게 변경.
         UnityEngine.Object.DontDestroyOnLoad(go);

@@ -162,13 +162,13 @@ public class GaugeController : MonoBehaviour
 	/// Both ends of each band are inclusive. Perfect is checked inside good, so a Perfect is never
 	/// also counted as Good.
 	/// </summary>
-	SpurType GetSpurJudge(float fValue)
+	SpurType GetSpurJudge(float angle)
 	{
 		SpurType judge = SpurType.None;
-		if(fValue >= goodSection.x && fValue <= goodSection.y)
+		if(angle >= goodSection.x && angle <= goodSection.y)
 		{
 			//good
-			if(fValue >= perfectSection.x && fValue <= perfectSection.y)
+			if(angle >= perfectSection.x && angle <= perfectSection.y)
 			{
 				//perfect
 				judge = SpurType.Perfect;
@@ -264,22 +264,22 @@ public class GaugeController : MonoBehaviour
 	/// <summary>
 	/// Uses the same bands as GetSpurJudge. A Bad tap shows no spark.
 	/// </summary>
-	void HitSpark(float fValue)
+	void HitSpark(float angle)
 	{
-		if(fValue >= goodSection.x && fValue <= goodSection.y)
+		if(angle >= goodSection.x && angle <= goodSection.y)
 		{
 			//good
-			if(fValue >= perfectSection.x && fValue <= perfectSection.y)
+			if(angle >= perfectSection.x && angle <= perfectSection.y)
 			{
 				//perfect
-				TweenAlpha ta_good = UITweener.Begin<TweenAlpha>(gaugePerfectSpark.gameObject, 0.1f);
-				if(ta_good != null)
+				TweenAlpha ta_perfect = UITweener.Begin<TweenAlpha>(gaugePerfectSpark.gameObject, 0.1f);
+				if(ta_perfect != null)
 				{
-					ta_good.to = 1f;
+					ta_perfect.to = 1f;
 					// Each spark fades in over 0.1 seconds, then its finished callback fades it
 					// back out.
-					ta_good.eventReceiver = gameObject;
-					ta_good.callWhenFinished = "OnPerfectSparkFinished";
+					ta_perfect.eventReceiver = gameObject;
+					ta_perfect.callWhenFinished = "OnPerfectSparkFinished";
 				}
 				else
 				{
@@ -288,12 +288,12 @@ public class GaugeController : MonoBehaviour
 			else
 			{
 				//good
-				TweenAlpha ta_gool_off = UITweener.Begin<TweenAlpha>(gaugeGoodSpark.gameObject, 0.1f);
-				if(ta_gool_off != null)
+				TweenAlpha ta_good = UITweener.Begin<TweenAlpha>(gaugeGoodSpark.gameObject, 0.1f);
+				if(ta_good != null)
 				{
-					ta_gool_off.to = 1f;
-					ta_gool_off.eventReceiver = gameObject;
-					ta_gool_off.callWhenFinished = "OnGoodSparkFinished";
+					ta_good.to = 1f;
+					ta_good.eventReceiver = gameObject;
+					ta_good.callWhenFinished = "OnGoodSparkFinished";
 				}
 				else
 				{

@@ -30,8 +30,8 @@ public class HpBarController : MonoBehaviour
 	Ability playerAbility;
 	Ability rivalAbility;
 	
-	GameObject playerPrefab;
-	GameObject rivalPrefab;
+	GameObject playerHpObject;
+	GameObject rivalHpObject;
 
 	//hp
 	float playerMaxHp;	
@@ -67,7 +67,7 @@ public class HpBarController : MonoBehaviour
 			if(playerAbility == null)
 			{
 				// Returning here also skips the rival setup and the child lookup. Start then
-				// throws on null prefabs.
+				// throws on null HP objects.
 				return;
 			}
 			else
@@ -109,9 +109,9 @@ public class HpBarController : MonoBehaviour
 
 		//child
 
-		rivalPrefab = ObjectUtil.FindChildObject(gameObject, "hp_rival");
-		playerPrefab = ObjectUtil.FindChildObject(gameObject, "hp_player");
-		if(rivalPrefab == null || playerPrefab == null)
+		rivalHpObject = ObjectUtil.FindChildObject(gameObject, "hp_rival");
+		playerHpObject = ObjectUtil.FindChildObject(gameObject, "hp_player");
+		if(rivalHpObject == null || playerHpObject == null)
 		{
 			return;
 		}
@@ -120,13 +120,13 @@ public class HpBarController : MonoBehaviour
 	// Use this for initialization
 	void Start() 
 	{
-		for(int i = 0; i < rivalPrefab.transform.childCount; i++)
+		for(int i = 0; i < rivalHpObject.transform.childCount; i++)
 		{
 			float alpha = 0f;
 
-			GameObject t = rivalPrefab.transform.GetChild(i).gameObject;
+			GameObject child = rivalHpObject.transform.GetChild(i).gameObject;
 			// Name and HP text fade in fully. The other parts of the bar stop at hpAlpha.
-			if(t.name.Equals("name") || t.name.Equals("hp_label"))
+			if(child.name.Equals("name") || child.name.Equals("hp_label"))
 			{
 				alpha = 1f;
 			}
@@ -135,15 +135,15 @@ public class HpBarController : MonoBehaviour
 				alpha = hpAlpha;
 			}
 
-			TweenAlpha.Begin(t, 1.5f, alpha).delay = delay;
+			TweenAlpha.Begin(child, 1.5f, alpha).delay = delay;
 		}
 
-		for(int i = 0; i < playerPrefab.transform.childCount; i++)
+		for(int i = 0; i < playerHpObject.transform.childCount; i++)
 		{
 			float alpha = 0f;
 			
-			GameObject t = playerPrefab.transform.GetChild(i).gameObject;
-			if(t.name.Equals("name") || t.name.Equals("hp_label"))
+			GameObject child = playerHpObject.transform.GetChild(i).gameObject;
+			if(child.name.Equals("name") || child.name.Equals("hp_label"))
 			{
 				alpha = 1f;
 			}
@@ -152,7 +152,7 @@ public class HpBarController : MonoBehaviour
 				alpha = hpAlpha;
 			}
 			
-			TweenAlpha.Begin(t, 1.5f, alpha).delay = delay;
+			TweenAlpha.Begin(child, 1.5f, alpha).delay = delay;
 		}
 	}
 	

@@ -128,11 +128,11 @@ public class Inventory : MonoBehaviour {
             string[] items = compositor.Split(new char[] { ',' });
             for (int i = 0; i < items.Length; ++i)
             {
-                string[] items2 = items[i].Split(new char[] { '=' });
-                if (items2.Length == 2)
+                string[] pair = items[i].Split(new char[] { '=' });
+                if (pair.Length == 2)
                 {
-                    type = System.Convert.ToInt32(items2[0]);
-                    index = System.Convert.ToInt32(items2[1]);
+                    type = System.Convert.ToInt32(pair[0]);
+                    index = System.Convert.ToInt32(pair[1]);
                     heldItems.Add(new InvenItem(type, index));
                 }
             }

@@ -101,9 +101,9 @@ public class LevelUpEffectController : MonoBehaviour
             rewardObject.SetActive(true);
         }
 
-        for (int gold = 0; gold < rewardIcons.Length; ++gold)
+        for (int i = 0; i < rewardIcons.Length; ++i)
         {
-            TweenScale.Begin(rewardIcons[gold].gameObject, 0.1f, Vector3.one);
+            TweenScale.Begin(rewardIcons[i].gameObject, 0.1f, Vector3.one);
         }
     }
 

@@ -83,10 +83,10 @@ public sealed class Leaderboard
         {
             return;
         }
-        string[] achieves = data.Split(',');
-        for (int i = 0; i < achieves.Length; ++i)
+        string[] entries = data.Split(',');
+        for (int i = 0; i < entries.Length; ++i)
         {
-            string[] tokens = achieves[i].Split('=');
+            string[] tokens = entries[i].Split('=');
             if (tokens.Length == 2)
             {
                 string id = tokens[0];
@@ -107,15 +107,15 @@ public sealed class Leaderboard
             return;
         }
 
-        StringBuilder byte32 = new StringBuilder();
+        StringBuilder builder = new StringBuilder();
         int iter = 0;
         foreach(KeyValuePair<string, long> pair in leaderItems)
         {
-            byte32.Append(pair.Key).Append('=').Append(pair.Value);
+            builder.Append(pair.Key).Append('=').Append(pair.Value);
             if (++iter < leaderItems.Count)
-                byte32.Append(',');
+                builder.Append(',');
         }
-        PlayerPrefs.SetString(PlayerPrefsKey, byte32.ToString());
+        PlayerPrefs.SetString(PlayerPrefsKey, builder.ToString());
     }
 }
 
@@ -237,15 +237,15 @@ public sealed class Achievements
             return;
         }
 
-        StringBuilder byte32 = new StringBuilder();
+        StringBuilder builder = new StringBuilder();
         int iter = 0;
         foreach(KeyValuePair<string, int> pair in achieveItems)
         {
-            byte32.Append(pair.Key).Append('=').Append(pair.Value);
+            builder.Append(pair.Key).Append('=').Append(pair.Value);
             if (++iter < achieveItems.Count)
-                byte32.Append(',');
+                builder.Append(',');
         }
-        PlayerPrefs.SetString(PlayerPrefsKey, byte32.ToString());
+        PlayerPrefs.SetString(PlayerPrefsKey, builder.ToString());
     }
 }
 

@@ -67,14 +67,14 @@ class PhysicsManager : CyvaNor.Pattern.Singleton<PhysicsManager> {
 
 	//------------------------------------------------------------
 	public bool ScreenRaycastOntoGround(Vector3 pos, out RaycastHit hit) {
-		// Despite the name, this mask selects rather than excludes: the ray hits only "ground" and
+		// This mask selects rather than excludes: the ray hits only "ground" and
 		// "creature_monster" layers. Adding works like OR because the two bits differ.
-		int ignoreLayerMask = (1 << LayerMask.NameToLayer("ground")) + (1 << LayerMask.NameToLayer("creature_monster")) ;
+		int layerMask = (1 << LayerMask.NameToLayer("ground")) + (1 << LayerMask.NameToLayer("creature_monster")) ;
 
 		// Requires a camera tagged MainCamera; pos is in screen pixels.
 		Ray ray = Camera.main.ScreenPointToRay(pos);
 
-		if (Physics.Raycast (ray, out hit, Mathf.Infinity,  ignoreLayerMask)) {
+		if (Physics.Raycast (ray, out hit, Mathf.Infinity,  layerMask)) {
 			return true;
 		}
 	

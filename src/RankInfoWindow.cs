@@ -135,10 +135,10 @@ public class RankInfoWindow : MonoBehaviour
         yield return new WaitForSeconds(0.0f);
         GameObject itemPrefab = Singleton<AssetManager>.instance.GetAssetInCache<GameObject>("prefabs/ui/lobby/ui_rank_user_slot");
         // Ranks are 1-based and the end is exclusive: page 0 gives 1..30, page 1 gives 31..60.
-        int firstScollCount = loadScrollPage * perPageScrollCount + 1;
-        int endScollCount = firstScollCount + perPageScrollCount;
+        int firstRank = loadScrollPage * perPageScrollCount + 1;
+        int endRank = firstRank + perPageScrollCount;
 
-	    for (int i = firstScollCount; i < endScollCount; ++i)
+	    for (int i = firstRank; i < endRank; ++i)
 	    {
             // Add item object to grid
             GameObject item = NGUITools.AddChild(rankScrollGrid.gameObject, itemPrefab);

@@ -52,23 +52,23 @@ public class RenderControl : MonoBehaviour {
         }
 
         Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer>();
-        Material[] sharedMaterials;
+        Material[] materials;
         foreach (Renderer renderer in renderers)
         {
             // .materials returns per-renderer instances, so tinting one character does not touch
             // others sharing the asset.
-            sharedMaterials = renderer.renderer.materials;
-            for (int i = 0; i < sharedMaterials.Length; ++i)
+            materials = renderer.renderer.materials;
+            for (int i = 0; i < materials.Length; ++i)
             {
                 // Materials whose name contains "@alpha" are skipped so transparent parts are not
                 // tinted.
-                if (sharedMaterials[i] == null || sharedMaterials[i].name.Contains("@alpha"))
+                if (materials[i] == null || materials[i].name.Contains("@alpha"))
                 {
                     continue;
                 }
-                if (sharedMaterials[i].HasProperty("_BlendPow"))
+                if (materials[i].HasProperty("_BlendPow"))
                 {
-                    meshMaterials.Add(sharedMaterials[i]);
+                    meshMaterials.Add(materials[i]);
                 }
             }
         }

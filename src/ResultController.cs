@@ -159,9 +159,9 @@ public class ResultController : MonoBehaviour
             for(int i=1; i < markCount; i++)
             {
                 GameObject copy = NGUITools.AddChild(iconGrid.gameObject, copyObj);
-                UISprite temp = copy.GetComponent<UISprite>();
-                if(temp == null) continue;
-                temp.spriteName = "icon_weapon";
+                UISprite iconSprite = copy.GetComponent<UISprite>();
+                if(iconSprite == null) continue;
+                iconSprite.spriteName = "icon_weapon";
             }
             iconGrid.repositionNow = true;
             // Shifts the grid left by half its width so the row is centred, e.g. 3 icons of width

@@ -15,7 +15,7 @@ public class RivalInfoController : MonoBehaviour
     public UILabel ranking;
     public UITexture emblem;
 
-    private Common playerInfo;
+    private Common rivalInfo;
 
     void Awake()
     {
@@ -43,7 +43,7 @@ public class RivalInfoController : MonoBehaviour
         }
         else
         {
-            playerInfo = rival.GetComponent<Common>();
+            rivalInfo = rival.GetComponent<Common>();
         }
 
         SetCharInfo();
@@ -60,26 +60,26 @@ public class RivalInfoController : MonoBehaviour
 
     public void SetCharInfo()
     {
-        if (playerInfo == null)
+        if (rivalInfo == null)
         {
             return;
         }
 
         StringBuilder strLvBuilder = new StringBuilder();
 
-        nickName.text = playerInfo.NickName;
+        nickName.text = rivalInfo.NickName;
 
         // Level text is UI string 1, a space, then the level, e.g. the prefix followed by " 12".
         string strLevel = Singleton<StringTable>.Instance.GetString(StringType.UI, 1);
         strLvBuilder.Append(strLevel);
         strLvBuilder.Append(" ");
-        strLvBuilder.Append(playerInfo.Level);
+        strLvBuilder.Append(rivalInfo.Level);
         level.text = strLvBuilder.ToString();
 
         // Ranking is optional here; the name and level labels must be assigned.
         if (ranking != null)
         {
-            ranking.text = playerInfo.rank.ToString();
+            ranking.text = rivalInfo.rank.ToString();
         }
     }
 }
